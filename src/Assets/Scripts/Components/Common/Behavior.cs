@@ -1,0 +1,121 @@
+using SimpleJSON;
+using UnityEngine;
+
+public class Behavior
+{
+    // Common tags
+    private const string cMainKey = "main";
+    private const string cBreadcrumbKey = "breadcrumb";
+    private const string cMenuItemKey = "menu_item";
+    private const string cWorldKey = "world";
+    private const string cTemplateKey = "template";
+    private const string cStyleKey = "style";
+    private const string cGeometryKey = "geometry";
+    private const string cFunctionsKey = "functions";
+    
+    // Main
+    public string MainTemplate { get; private set; }
+    public Style MainStyle { get; private set; }
+    
+    // Breadcrumb
+    public string BreadcrumbTemplate { get; private set; }
+    public Style BreadcrumbStyle { get; private set; }
+    
+    // Menu item
+    public string MenuItemTemplate { get; private set; }
+    public Style MenuItemStyle { get; private set; }
+    
+    // World
+    public JSONNode WorldNode { get; set; }
+    public Style WorldStyle { get; set; }
+    
+    // Functions
+    public JSONNode FunctionsNode { get; set; }
+
+    public Behavior(JSONNode pBhvNode, DataNode pDataNode)
+    {
+        InitWithDefaultValue();
+
+        if (pBhvNode != null)
+        {
+            Style STYLE = null;
+            if (!(string.IsNullOrEmpty(pBhvNode[cStyleKey]))) {
+                STYLE = Style.CreateStyle(pBhvNode[cStyleKey], pDataNode, "");
+                MainStyle = STYLE;
+                BreadcrumbStyle = STYLE;
+                MenuItemStyle = STYLE;
+                WorldStyle = STYLE;
+            }
+        
+            if(pBhvNode[cMainKey] != null)
+            {
+                if(pBhvNode[cMainKey][cTemplateKey] != null)
+                    MainTemplate = pBhvNode[cMainKey][cTemplateKey].Value;
+                if(pBhvNode[cMainKey][cStyleKey] != null)
+                    MainStyle = Style.CreateStyle(pBhvNode[cMainKey][cStyleKey], pDataNode, cMainKey);
+
+                if(pBhvNode[cMainKey] != null && !string.IsNullOrEmpty(pBhvNode[cMainKey].Value))
+                {
+                    MainTemplate = pBhvNode[cMainKey].Value;
+                    if(STYLE != null)
+                        MainStyle = STYLE;
+                }
+            }
+        
+            if(pBhvNode[cBreadcrumbKey] != null)
+            {
+                if(pBhvNode[cBreadcrumbKey][cTemplateKey] != null)
+                    BreadcrumbTemplate = pBhvNode[cBreadcrumbKey][cTemplateKey].Value;
+                if(pBhvNode[cBreadcrumbKey][cStyleKey] != null)
+                    BreadcrumbStyle = Style.CreateStyle(pBhvNode[cBreadcrumbKey][cStyleKey], pDataNode, cBreadcrumbKey);
+
+                if(pBhvNode[cBreadcrumbKey] != null && !string.IsNullOrEmpty(pBhvNode[cBreadcrumbKey].Value))
+                {
+                    BreadcrumbTemplate = pBhvNode[cBreadcrumbKey].Value;
+                    if(STYLE != null)
+                        BreadcrumbStyle = STYLE;
+                }
+            }
+
+            if(pBhvNode[cMenuItemKey] != null)
+            {
+                if(pBhvNode[cMenuItemKey][cTemplateKey] != null)
+                    MenuItemTemplate = pBhvNode[cMenuItemKey][cTemplateKey].Value;
+                if(pBhvNode[cMenuItemKey][cStyleKey] != null)
+                    MenuItemStyle = Style.CreateStyle(pBhvNode[cMenuItemKey][cStyleKey], pDataNode, "menuItem");
+            
+                if(pBhvNode[cMenuItemKey] != null && !string.IsNullOrEmpty(pBhvNode[cMenuItemKey].Value))
+                {
+                    MenuItemTemplate = pBhvNode[cMenuItemKey].Value;
+                    if(STYLE != null)
+                        MenuItemStyle = STYLE;
+                }            
+            }
+        
+            if(pBhvNode[cWorldKey] != null)
+            {
+                if(STYLE != null)
+                    WorldStyle = STYLE;
+                if(pBhvNode[cWorldKey][cStyleKey] != null)
+                    WorldStyle = Style.CreateStyle(pBhvNode[cWorldKey][cStyleKey], pDataNode, cWorldKey);
+                WorldNode = pBhvNode[cWorldKey][cGeometryKey];
+            }
+
+            FunctionsNode = pBhvNode[cFunctionsKey];
+        }
+    }
+
+    private void InitWithDefaultValue()
+    {
+        MainTemplate = "SimpleListMenu";
+        MainStyle = Style.GetStyle(MainTemplate);
+
+        BreadcrumbTemplate = "NoBreadcrumb";
+        BreadcrumbStyle = Style.GetStyle(BreadcrumbTemplate);
+
+        MenuItemTemplate = "SimpleMenuItem";
+        MenuItemStyle = Style.GetStyle(MenuItemTemplate);
+
+        WorldStyle = Style.GetStyle("default");
+    }
+}
