@@ -1,0 +1,16 @@
+public interface IWorldManager
+{
+    void Setup(Style pStyle);
+
+    void Activate();
+
+    bool IsReady();
+
+    void SetNoDataTile();
+
+    void SetTree();
+
+    void SetWater();
+
+    void SetCubeMap();
+}
