@@ -158,7 +158,7 @@ public class DataManager
 
         if (pData["copy_id"] != null)
         {
-            DataNode lCopy = GetNode((string)pData["copy_id"]);
+            DataNode lCopy = GetNode((string)pData["copy_id"], pLanguage);
             yield return DuplicateData(lCopy, pUrl, pLanguage);
             if (pParent != null && !pParent.Children.Contains(lCopy))
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -20,7 +21,7 @@ public static class TestProject
 
     // What the data server answers, by path; any other path answers 404
     public static readonly Dictionary<string, string> Served = new Dictionary<string, string>();
-    public static int Requests = 0;
+    public static readonly List<string> Requested = new List<string>();
     public static string ServerUrl { get; private set; }
 
     public const string AppData = "{'menu': [{'id': 'visiter', 'name': 'Visiter', 'menu': [{'id': 'musee', 'behavior': {'world': {'geometry': {'type': 'Point'}}}}]}]," +
@@ -52,7 +53,7 @@ public static class TestProject
         while (true)
         {
             HttpListenerContext lContext = pListener.GetContext();
-            Interlocked.Increment(ref Requests);
+            Requested.Add(lContext.Request.Url.AbsolutePath);
             bool lFound = Served.TryGetValue(lContext.Request.Url.AbsolutePath, out string lBody);
             byte[] lBytes = Encoding.UTF8.GetBytes(lFound ? lBody : "Not found");
             lContext.Response.StatusCode = lFound ? 200 : 404;
@@ -93,10 +94,43 @@ public static class TestProject
                 Configure("{'template': 'Komura', 'terrain_format': 'NoTerrain', 'languages': ['fr'], 'data_urls_fr': ['" + ServerUrl + "data.json'], " +
                     "'offset': [100, 200], 'POIClusterModule': true, 'WeatherModule': false, 'IsochroneModule': true}");
                 WriteData("fr");
+                DataManager.GetInstance().Reset();
                 mApp = new GameObject("Application").AddComponent<KomuraApplication>();
                 NodesLoadedAtStart = DataManager.GetInstance().GetAllNode().Count;
             }
             return mApp;
         }
+    }
+
+    public static void Run(IEnumerator pRoutine)
+    {
+        CoroutineObject.GetInstance().StartCoroutine(pRoutine);
+    }
+
+    // Loads again the data of the data folders
+    public static void LoadData()
+    {
+        DataManager.GetInstance().Reset();
+        Run(DataManager.GetInstance().Setup());
+    }
+
+    // What is printed and logged while the action runs
+    public static string Capture(Action pAction)
+    {
+        TextWriter lOut = Console.Out;
+        TextWriter lError = Console.Error;
+        StringWriter lWriter = new StringWriter();
+        Console.SetOut(lWriter);
+        Console.SetError(lWriter);
+        try
+        {
+            pAction();
+        }
+        finally
+        {
+            Console.SetOut(lOut);
+            Console.SetError(lError);
+        }
+        return lWriter.ToString();
     }
 }
