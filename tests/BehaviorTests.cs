@@ -44,5 +44,11 @@ public class BehaviorTests
         Assert.Same(Style.GetStyle("Pin"), lBehavior.WorldStyle);
         Assert.Equal("Point", lBehavior.WorldNode["type"].Value);
         Assert.True(lBehavior.FunctionsNode["share"].AsBool);
+
+        Behavior lShared = Read("{'behavior': {'style': 'Shared'}}");
+        Assert.Same(Style.GetStyle("Shared"), lShared.MainStyle);
+        Assert.Same(Style.GetStyle("Shared"), lShared.BreadcrumbStyle);
+        Assert.Same(Style.GetStyle("Shared"), lShared.MenuItemStyle);
+        Assert.Same(Style.GetStyle("Shared"), lShared.WorldStyle);
     }
 }

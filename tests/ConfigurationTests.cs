@@ -23,14 +23,14 @@ public class ConfigurationTests
     {
         try
         {
-            string lLog = ReadTerrainData("# mnt_data_path=commented\nmnt_data_path = mnt\nforestFilePath=trees/forest.txt\nboundaries_file_path=\nbad line\ndetail=80\n");
+            string lLog = ReadTerrainData("# Terrain settings\nmnt_data_path = mnt\nforestFilePath=trees/forest.txt\nboundaries_file_path=\nbad line\ndetail=80\n");
             Assert.Equal(Path.GetFullPath("mnt"), ConfigurationManager.mntDataPath);
             Assert.Equal(Path.GetFullPath("trees/forest.txt"), ConfigurationManager.forestFilePath);
             Assert.Equal("", ConfigurationManager.waterFilePath);
             Assert.Null(ConfigurationManager.boundariesFilePath);
             Assert.Equal(80f, ConfigurationManager.maxTileNbrToLoadPerFrame);
             Assert.Contains("Syntax error in " + Path.Combine(TestProject.StreamingAssets, "config/terrainData.txt") + ": bad line", lLog);
-            Assert.DoesNotContain("commented", lLog);
+            Assert.DoesNotContain("Terrain settings", lLog);
 
             Assert.Contains("'detail' field could not be parsed", ReadTerrainData("detail=many"));
             Assert.Equal(120f, ConfigurationManager.maxTileNbrToLoadPerFrame);
