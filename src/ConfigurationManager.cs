@@ -1,6 +1,7 @@
 using SimpleJSON;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -194,7 +195,7 @@ public class ConfigurationManager
     {
         var list = new List<string>();
 
-        var urls = mInstance.config["openclose_urls"];
+        var urls = GetInstance().config["openclose_urls"];
 
         for (int i = 0; i < urls.Count; i++)
         {
@@ -258,12 +259,12 @@ public class ConfigurationManager
 
     public static float GetFarPlane()
     {
-        return float.Parse(GetValue("farPlane").Value.Replace(".", ","));
+        return float.Parse(GetValue("farPlane").Value.Replace(",", "."), CultureInfo.InvariantCulture);
     }
 
     public static float GetNearPlane()
     {
-        return float.Parse(GetValue("nearPlane").Value.Replace(".", ","));
+        return float.Parse(GetValue("nearPlane").Value.Replace(",", "."), CultureInfo.InvariantCulture);
     }
 
     public static float? GetSnowGradientLength()
@@ -279,7 +280,7 @@ public class ConfigurationManager
             return null;                
         }
 
-        if (float.TryParse(value.Replace(".", ","), out float res))
+        if (float.TryParse(value.Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float res))
             return res;
 
         Debug.LogError("fields snowGradientLength in config.json was not successfully parsed => using shader default value...");
@@ -299,7 +300,7 @@ public class ConfigurationManager
             return null;                
         }
 
-        if (float.TryParse(value.Replace(".", ","), out float res))
+        if (float.TryParse(value.Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float res))
             return res; 
 
         Debug.LogError("fields snowHeightThreshold in config.json was not successfully parsed => using shader default value...");
@@ -319,7 +320,7 @@ public class ConfigurationManager
             return null;                
         }
 
-        if (float.TryParse(value.Replace(".", ","), out float res))
+        if (float.TryParse(value.Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float res))
             return res;
 
         Debug.LogError("fields snowDarkness in config.json was not successfully parsed => using shader default value...");

@@ -44,6 +44,7 @@ public class DataDownloader
         }
         yield return null;
 
+        noError = true;
         if (ConfigurationManager.IsDemoMachine() && Directory.GetFiles(jsonDirPath).Length > 0)
         {
             noError = false;
@@ -104,7 +105,7 @@ public class DataDownloader
             string date = System.DateTime.Now.ToString("yyyyMMdd");
             string filename = date + "_data_" + i + ".json";
 
-            if (noError)
+            if (!lWWW.isHttpError && !lWWW.isNetworkError)
             {
                 LoadingManager.SetInfo("Ecritures des fichiers");
                 yield return null;

@@ -159,10 +159,9 @@ public class DataManager
         if (pData["copy_id"] != null)
         {
             DataNode lCopy = GetNode((string)pData["copy_id"], pLanguage);
-            yield return DuplicateData(lCopy, pUrl, pLanguage);
-            if (pParent != null && !pParent.Children.Contains(lCopy))
+            if (lCopy != null)
             {
-                pParent.AddChild(lCopy);
+                yield return DuplicateData(lCopy, pUrl, pLanguage, pParent);
             }
         }
 
@@ -246,6 +245,16 @@ public class DataManager
     {
         string lNewId = pNodeToCopy.Id + "_";
         pUrl += "/"+ lNewId;
+        if (mAllNodesById[pLanguage].ContainsKey(lNewId))
+        {
+            // A node copied before keeps its copy, as a node met twice keeps its DataNode
+            DataNode lKnownNode = mAllNodesById[pLanguage][lNewId];
+            if (pParent != null && !pParent.Children.Contains(lKnownNode))
+            {
+                pParent.AddChild(lKnownNode);
+            }
+            yield break;
+        }
         DataNode lNode = new DataNode(lNewId, pUrl, pNodeToCopy.JSONNode, pNodeToCopy.Name);
         lNode.MapObject = MapObject.CreateMapObject(lNode.Behaviour.WorldNode, lNode, lNode.Behaviour.WorldStyle);
 

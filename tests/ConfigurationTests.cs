@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +56,7 @@ public class ConfigurationTests
 
         Assert.Equal(new List<string> { "fr", "en" }, ConfigurationManager.GetLanguages());
         Assert.Equal(new List<string> { "u1", "u2" }, ConfigurationManager.GetDataUrl("en"));
+        typeof(ConfigurationManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Assert.Equal(new List<string> { "o1" }, ConfigurationManager.GetOpenCloseUrl());
         Assert.Equal(new Vector2Int(1280, 720), ConfigurationManager.GetScreenResolution());
         Assert.Equal(new Vector3(45, 10, 0), ConfigurationManager.GetInitialRotation());
@@ -114,6 +117,27 @@ public class ConfigurationTests
         Assert.Null(ConfigurationManager.GetSnowGradientLength());
         Assert.Null(ConfigurationManager.GetSnowHeightThreshold());
         Assert.Null(ConfigurationManager.GetSnowDarkness());
+    }
+
+    [Fact]
+    public void DecimalsAreReadWithADotOrACommaWhateverTheCulture()
+    {
+        CultureInfo lCulture = Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            TestProject.Configure("{'farPlane': 1000.5, 'nearPlane': '0,3', 'snowGradientLength': 2.5, 'snowHeightThreshold': '1200,75', 'snowDarkness': '0.4'}");
+
+            Assert.Equal(1000.5f, ConfigurationManager.GetFarPlane());
+            Assert.Equal(0.3f, ConfigurationManager.GetNearPlane());
+            Assert.Equal(2.5f, ConfigurationManager.GetSnowGradientLength());
+            Assert.Equal(1200.75f, ConfigurationManager.GetSnowHeightThreshold());
+            Assert.Equal(0.4f, ConfigurationManager.GetSnowDarkness());
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = lCulture;
+        }
     }
 
     [Fact]

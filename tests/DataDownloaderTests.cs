@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Win32;
 using Xunit;
 
@@ -9,11 +8,6 @@ public class DataDownloaderTests
     private static string[] FileNames(string pFolder)
     {
         return Directory.GetFiles(pFolder).Select(Path.GetFileName).OrderBy(lName => lName).ToArray();
-    }
-
-    private static void SetNoError()
-    {
-        typeof(DataDownloader).GetField("noError", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
     }
 
     [Fact]
@@ -37,11 +31,11 @@ public class DataDownloaderTests
         Assert.Equal("{'menu': 2}", File.ReadAllText(Path.Combine(lEnglish, TestProject.Today + "_data_0.json")));
     }
 
-    // Both cases leave the failure flag set: it is set back after them
     [Fact]
-    public void ADemoMachineWithFilesAndAFailedRequestDownloadNothingAndKeepOlderFiles()
+    public void ADemoMachineWithFilesAndAFailedRequestKeepOlderFilesUntilEveryUrlIsDownloaded()
     {
-        TestProject.Configure("{'languages': ['fr'], 'data_urls_fr': ['" + TestProject.ServerUrl + "missing.json']}");
+        TestProject.Served["/other.json"] = "{'menu': 3}";
+        TestProject.Configure("{'languages': ['fr'], 'data_urls_fr': ['" + TestProject.ServerUrl + "missing.json', '" + TestProject.ServerUrl + "other.json']}");
         string lFolder = TestProject.WriteData("fr");
         File.WriteAllText(Path.Combine(lFolder, "20200101_data_0.json"), "{}");
         TestProject.Requested.Clear();
@@ -51,18 +45,19 @@ public class DataDownloaderTests
             TestProject.Run(DataDownloader.Setup());
             Assert.Empty(TestProject.Requested);
             Assert.Equal(new[] { "20200101_data_0.json" }, FileNames(lFolder));
-            Registry.CurrentUser.DeleteSubKeyTree("Software\\Evlarel");
-            SetNoError();
-
-            string lLog = TestProject.Capture(() => TestProject.Run(DataDownloader.Setup()));
-            Assert.Equal(new[] { "/missing.json" }, TestProject.Requested);
-            Assert.Contains("erreur lors du chargement du fichier de données " + TestProject.ServerUrl + "missing.json", lLog);
-            Assert.Equal(new[] { "20200101_data_0.json" }, FileNames(lFolder));
         }
         finally
         {
             Registry.CurrentUser.DeleteSubKeyTree("Software\\Evlarel", false);
-            SetNoError();
         }
+
+        string lLog = TestProject.Capture(() => TestProject.Run(DataDownloader.Setup()));
+        Assert.Equal(new[] { "/missing.json", "/other.json" }, TestProject.Requested);
+        Assert.Contains("erreur lors du chargement du fichier de données " + TestProject.ServerUrl + "missing.json", lLog);
+        Assert.Equal(new[] { "20200101_data_0.json", TestProject.Today + "_data_1.json" }, FileNames(lFolder));
+
+        TestProject.Served["/missing.json"] = "{'menu': 4}";
+        TestProject.Run(DataDownloader.Setup());
+        Assert.Equal(new[] { TestProject.Today + "_data_0.json", TestProject.Today + "_data_1.json" }, FileNames(lFolder));
     }
 }

@@ -6,7 +6,7 @@ public class DataManagerTests
     private const string cFrench = "{'menu': [" +
         "{'id': 'a', 'name': 'A', 'menu': [{'id': 'b', 'fiches': [{'id': 'c'}, {'id': 'd'}]}], 'fiches': [{'id': 'e', 'behavior': {'world': {'geometry': {}}}}]}, " +
         "{'id': 'f', 'fiche': [{'id': 'g'}], 'menu': [{'id': 'b', 'fiches': [{'id': 'c'}, {'id': 'j'}]}]}, " +
-        "{'id': 'h', 'fiches': [{'id': 'i', 'copy_id': 'c'}]}], " +
+        "{'id': 'h', 'fiches': [{'id': 'i', 'copy_id': 'c'}]}, {'id': 'k', 'fiches': [{'id': 'm', 'copy_id': 'c'}, {'id': 'n', 'copy_id': 'unknown'}]}], " +
         "'legend': [{'id': 'l'}], 'dynamic_screen': [{'id': 's'}]}";
     private const string cEnglish = "{'menu': [{'id': 'x', 'name': 'X en'}, {'id': 'y', 'fiches': [{'id': 'z', 'copy_id': 'x'}]}]}";
 
@@ -33,10 +33,12 @@ public class DataManagerTests
         Assert.Equal(new[] { "b", "g" }, Ids(lData.GetNode("f").Children));
         Assert.Same(lData.GetNode("/a").Children[0], lData.GetNode("f").Children[0]);
         Assert.Equal(new[] { "a", "b", "e", "c", "d", "j" }, Ids(lData.GetNodeAndChildren("a")));
-        Assert.Equal(new[] { "c", "i" }, Ids(lData.GetNode("h").Children));
+        Assert.Equal(new[] { "c_", "i" }, Ids(lData.GetNode("h").Children));
         Assert.Equal("/h/c_", lData.GetNode("c_").Url);
+        Assert.Equal(new[] { "c_", "m", "n" }, Ids(lData.GetNode("k").Children));
+        Assert.Same(lData.GetNode("c_"), lData.GetNode("k").Children[0]);
         Assert.Equal("X en", lData.GetNode("x_", "en").Name);
-        Assert.Equal(13 + 4, lData.GetAllNode().Count);
+        Assert.Equal(16 + 4, lData.GetAllNode().Count);
         Assert.Equal(new[] { "e" }, lData.GetAllNodeByMapObjectType<MapObject>().Keys);
 
         lData.Reset();
