@@ -38,13 +38,13 @@ public class Behavior
 
         if (pBhvNode != null)
         {
-            Style STYLE = null;
+            Style lStyle = null;
             if (!(string.IsNullOrEmpty(pBhvNode[cStyleKey]))) {
-                STYLE = Style.CreateStyle(pBhvNode[cStyleKey], pDataNode, "");
-                MainStyle = STYLE;
-                BreadcrumbStyle = STYLE;
-                MenuItemStyle = STYLE;
-                WorldStyle = STYLE;
+                lStyle = Style.CreateStyle(pBhvNode[cStyleKey], pDataNode, "");
+                MainStyle = lStyle;
+                BreadcrumbStyle = lStyle;
+                MenuItemStyle = lStyle;
+                WorldStyle = lStyle;
             }
         
             if(pBhvNode[cMainKey] != null)
@@ -57,8 +57,8 @@ public class Behavior
                 if(pBhvNode[cMainKey] != null && !string.IsNullOrEmpty(pBhvNode[cMainKey].Value))
                 {
                     MainTemplate = pBhvNode[cMainKey].Value;
-                    if(STYLE != null)
-                        MainStyle = STYLE;
+                    if(lStyle != null)
+                        MainStyle = lStyle;
                 }
             }
         
@@ -72,8 +72,8 @@ public class Behavior
                 if(pBhvNode[cBreadcrumbKey] != null && !string.IsNullOrEmpty(pBhvNode[cBreadcrumbKey].Value))
                 {
                     BreadcrumbTemplate = pBhvNode[cBreadcrumbKey].Value;
-                    if(STYLE != null)
-                        BreadcrumbStyle = STYLE;
+                    if(lStyle != null)
+                        BreadcrumbStyle = lStyle;
                 }
             }
 
@@ -87,15 +87,15 @@ public class Behavior
                 if(pBhvNode[cMenuItemKey] != null && !string.IsNullOrEmpty(pBhvNode[cMenuItemKey].Value))
                 {
                     MenuItemTemplate = pBhvNode[cMenuItemKey].Value;
-                    if(STYLE != null)
-                        MenuItemStyle = STYLE;
+                    if(lStyle != null)
+                        MenuItemStyle = lStyle;
                 }            
             }
         
             if(pBhvNode[cWorldKey] != null)
             {
-                if(STYLE != null)
-                    WorldStyle = STYLE;
+                if(lStyle != null)
+                    WorldStyle = lStyle;
                 if(pBhvNode[cWorldKey][cStyleKey] != null)
                     WorldStyle = Style.CreateStyle(pBhvNode[cWorldKey][cStyleKey], pDataNode, cWorldKey);
                 WorldNode = pBhvNode[cWorldKey][cGeometryKey];
