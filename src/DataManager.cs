@@ -145,11 +145,11 @@ public class DataManager
 
     IEnumerator LoadData(JSONNode pData, string pUrl, string pLanguage, DataNode pParent = null)
     {
-        string lId = (string)pData["id"];
+        string lId = pData["id"];
 
         string lUrl = pUrl + "/" + lId;
 
-        float lCompletion = (float)totalNodeLoaded / (float)totalNodes;
+        float lCompletion = (float)totalNodeLoaded / totalNodes;
         LoadingManager.SetSecondCompletion(lCompletion);
 
         string lName = (pData["name"] != null) ? "\n" + (string)pData["name"] : "";
@@ -158,7 +158,7 @@ public class DataManager
 
         if (pData["copy_id"] != null)
         {
-            DataNode lCopy = GetNode((string)pData["copy_id"], pLanguage);
+            DataNode lCopy = GetNode(pData["copy_id"], pLanguage);
             if (lCopy != null)
             {
                 yield return DuplicateData(lCopy, pUrl, pLanguage, pParent);
@@ -167,7 +167,7 @@ public class DataManager
 
         if (!mAllNodesById[pLanguage].ContainsKey(lId))
         {
-            DataNode lDataNode = new DataNode(lId, lUrl, pData, (string)pData["name"]);
+            DataNode lDataNode = new DataNode(lId, lUrl, pData, pData["name"]);
 
             lDataNode.MapObject = MapObject.CreateMapObject(lDataNode.Behaviour.WorldNode, lDataNode, lDataNode.Behaviour.WorldStyle);
 
@@ -208,27 +208,27 @@ public class DataManager
         {
             DataNode lDataNode = mAllNodesById[pLanguage][lId];
 
-            JSONNode lFichesNode = pData[cMenuTag];
-            if (lFichesNode != null)
-            {
-                for (int i = 0; i < lFichesNode.Count; i++)
-                {
-                    yield return LoadData(lFichesNode[i], lUrl, pLanguage, lDataNode);
-                }
-            }
-
-            JSONNode lMenuNode = pData[cEltsMenuTag];
-
-            if (lMenuNode == null)
-            {
-                lMenuNode = pData["fiche"];
-            }
-
+            JSONNode lMenuNode = pData[cMenuTag];
             if (lMenuNode != null)
             {
                 for (int i = 0; i < lMenuNode.Count; i++)
                 {
                     yield return LoadData(lMenuNode[i], lUrl, pLanguage, lDataNode);
+                }
+            }
+
+            JSONNode lFichesNode = pData[cEltsMenuTag];
+
+            if (lFichesNode == null)
+            {
+                lFichesNode = pData["fiche"];
+            }
+
+            if (lFichesNode != null)
+            {
+                for (int i = 0; i < lFichesNode.Count; i++)
+                {
+                    yield return LoadData(lFichesNode[i], lUrl, pLanguage, lDataNode);
                 }
             }
 
