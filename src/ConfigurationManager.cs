@@ -211,12 +211,12 @@ public class ConfigurationManager
     {
         var list = new List<string>();
 
-        var langages = GetValue("languages");
-        if (langages != null)
+        var languages = GetValue("languages");
+        if (languages != null)
         { 
-            for (int i = 0; i < langages.Count; i++)
+            for (int i = 0; i < languages.Count; i++)
             {
-                list.Add((string)langages[i]);    
+                list.Add(languages[i]);    
             }
         }
         else
@@ -245,16 +245,16 @@ public class ConfigurationManager
 
     public static Vector3 GetInitialRotation()
     {
-        var test = Vector3.zero;
+        var rotation = Vector3.zero;
         if (ContainsKey("camRotation")) 
         { 
-            test = Utils.Str2Vec3(GetValue("camRotation"));
+            rotation = Utils.Str2Vec3(GetValue("camRotation"));
         }
-        if (test == Vector3.zero)
+        if (rotation == Vector3.zero)
         {
-            test = new Vector3(30, 0,0);
+            rotation = new Vector3(30, 0,0);
         }
-        return test;
+        return rotation;
     }
 
     public static float GetFarPlane()
@@ -289,10 +289,10 @@ public class ConfigurationManager
 
     public static float? GetSnowHeightThreshold()
     {
-        JSONNode gradientNode = GetValue("snowHeightThreshold");
-        if (gradientNode == null) return null;
+        JSONNode thresholdNode = GetValue("snowHeightThreshold");
+        if (thresholdNode == null) return null;
 
-        string value = gradientNode.Value;
+        string value = thresholdNode.Value;
 
         if (value == null)
         {
@@ -309,10 +309,10 @@ public class ConfigurationManager
 
     public static float? GetSnowDarkness()
     {
-        JSONNode gradientNode = GetValue("snowDarkness");
-        if (gradientNode == null) return null;
+        JSONNode darknessNode = GetValue("snowDarkness");
+        if (darknessNode == null) return null;
 
-        string value = gradientNode.Value;
+        string value = darknessNode.Value;
 
         if (value == null)
         {
@@ -340,8 +340,8 @@ public class ConfigurationManager
 
     public static Vector2 GetTerrainOffset()
     {
-        var test = GetValue("offset");
-        return new Vector2(test[0].AsFloat, test[1].AsFloat);
+        var offset = GetValue("offset");
+        return new Vector2(offset[0].AsFloat, offset[1].AsFloat);
     }
     
     internal static Vector4 GetTerrainLimits()
@@ -382,7 +382,7 @@ public class ConfigurationManager
 
     public static string GetOfficeMail()
     {
-       return (string)GetValue("office_mail");
+       return GetValue("office_mail");
     }
 
     public static string[] GetDptLandmarks()
@@ -535,13 +535,13 @@ public class ConfigurationManager
     {
         DateTime lNow = DateTime.Now;
 
-        string[] lAutumnStartDate = GetValue("hiver_startdate").Value.Split('/');
-        DateTime lAutumDate = new DateTime(lNow.Year, int.Parse(lAutumnStartDate[1]), int.Parse(lAutumnStartDate[0]));
+        string[] lWinterStartDate = GetValue("hiver_startdate").Value.Split('/');
+        DateTime lWinterDate = new DateTime(lNow.Year, int.Parse(lWinterStartDate[1]), int.Parse(lWinterStartDate[0]));
 
-        string[] lSpringStartDate = GetValue("ete_startdate").Value.Split('/');
-        DateTime lSpringDate = new DateTime(lNow.Year, int.Parse(lSpringStartDate[1]), int.Parse(lSpringStartDate[0]));
+        string[] lSummerStartDate = GetValue("ete_startdate").Value.Split('/');
+        DateTime lSummerDate = new DateTime(lNow.Year, int.Parse(lSummerStartDate[1]), int.Parse(lSummerStartDate[0]));
 
-        if((lSpringDate <= lNow) && (lNow < lAutumDate))
+        if((lSummerDate <= lNow) && (lNow < lWinterDate))
         {
            return SeasonEnum.SUMMER;
         }
@@ -572,7 +572,7 @@ public class ConfigurationManager
             lCoords[i] = new GPSCoords(lCoordNode[i][0].AsFloat, lCoordNode[i][1].AsFloat);
         }
 
-        return lCoordSystem.GPSToWorld(lCoords).ToList<Vector3>();
+        return lCoordSystem.GPSToWorld(lCoords).ToList();
     }
 
     public static bool GetUseCumulativeHeight()
