@@ -48,8 +48,6 @@ public abstract class BaseApplication : MonoBehaviour
                 Screen.SetResolution(1920, 1080, true);
         }
 
-        new Stopwatch().Start();
-
         Cursor.visible = false;
         
         // Necessary to setup billboarding and other stuff
@@ -285,7 +283,7 @@ public abstract class BaseApplication : MonoBehaviour
 
     protected IEnumerator SetupCamera(string pName, bool isActiveByDefault = true)
     {
-        Vector2 targetResolution = (Vector2)ConfigurationManager.GetScreenResolution();
+        Vector2 targetResolution = ConfigurationManager.GetScreenResolution();
 
         if (targetResolution != Vector2.zero)
         {
